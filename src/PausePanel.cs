@@ -1,4 +1,4 @@
-using litebox;
+using branoren;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;

@@ -1,6 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
-using litebox;
+using branoren;
 
 namespace doodleRope 
 {

@@ -1,7 +1,7 @@
 using UnityEngine;
 using UnityEngine.UI;
 
-using litebox;
+using branoren;
 
 namespace doodleRope 
 {

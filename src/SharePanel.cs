@@ -1,5 +1,5 @@
 using UnityEngine;
-using litebox;
+using branoren;
 using UnityEngine.UI;
 
 using System;

@@ -1,4 +1,4 @@
-using litebox;
+using branoren;
 using UnityEngine;
 
 namespace doodleRope {
@@ -91,9 +91,9 @@ namespace doodleRope {
 			// Distance.
 			_flopForce = _nextPosition - _connectedPosition;
 			Vector2 resultV = _flopForce.normalized * 375f * Time.smoothDeltaTime;
-			litebox.Stats.setValue("multiply", mul);
-			litebox.Stats.setValue("angle", radToDeg(angle) );
-			litebox.Stats.setValue("_flopDirection", _flopDirection);
+			branoren.Stats.setValue("multiply", mul);
+			branoren.Stats.setValue("angle", radToDeg(angle) );
+			branoren.Stats.setValue("_flopDirection", _flopDirection);
 
 			// Lerp eases toward resultV instead of replacing the velocity, keeping the swing
 			// smooth.

@@ -1,6 +1,6 @@
 using UnityEngine;
 using System;
-using litebox;
+using branoren;
 using System.Collections.Generic;
 
 namespace doodleRope 
