@@ -257,6 +257,7 @@ namespace doodleRope
 				itemRenderer.isAvailable = isAvailable;
 				
 				_itemRendererList.Add(itemRenderer); // add to list
+				itemRenderer.addEventListener("click", onItemRendererClick); // tap selects the item
 			}
 			
 			if (selectedIndex != -1) // store selected index
@@ -316,6 +317,7 @@ namespace doodleRope
 			{
 				var itemRenderer = _itemRendererList[i];
 				
+				itemRenderer.removeEventListener("click", onItemRendererClick);
 				itemRenderer.destroy(); // clean up
 				
 				ObjectPool.poolInstance(itemRenderer.gameObject); // reference back (not really destroyed instantly)

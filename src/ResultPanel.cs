@@ -74,7 +74,7 @@ namespace doodleRope
         public void fortuneWheelButtonClick()
         {
             GameEvents.OnRewardVideoResponse -= OnAdAvailable;
-            DoodleRope.instance.mainMenu.fortuneWheelPanel.open();
+            DoodleRope.instance.mainMenu.fortuneWheelPanel.open(restore);
         }
 
         public void continueGameButtonClick(int index)
@@ -94,7 +94,7 @@ namespace doodleRope
             if (SettingManager.instance.coins > price)
             {
                 SettingManager.instance.coins -= price;
-                AnalyticsDecorator.instance.sinkCoins(AnalyticsDecorator.ResourceItemType.Continue, price);
+                AnalyticsDecorator.instance.sinkCoins(AnalyticsDecorator.ResourceItemType.Continue, price, "Continue");
                 AnalyticsDecorator.instance.sourceContinue();
 
                 if (boost != string.Empty)

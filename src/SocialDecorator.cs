@@ -149,16 +149,15 @@ namespace doodleRope
         public IScore getOvertakingFriend(float distance)
         {
             long longDistance = (long)distance;
-            long lessDistance = (long)distance;
+            long lessDistance = long.MinValue;
 
             int index = -1;
             for (int i = 0; i < _tripLeaderboardList.Count; i++)
             {
                 IScore score = _tripLeaderboardList[i];
 
-                // The second test keeps the lowest score seen, not the highest, since lessDistance
-                // only decreases.
-                if (score.value < longDistance && score.value < lessDistance)
+                // The second test keeps the highest score seen so far below distance.
+                if (score.value < longDistance && score.value > lessDistance)
                 {
                     lessDistance = score.value;
                     index = i;
