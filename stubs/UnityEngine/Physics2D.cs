@@ -36,7 +36,8 @@ namespace UnityEngine {
 		internal float inverseMass { get { return isKinematic || mass <= 0f ? 0f : 1f / mass; } }
 
 		internal void step(float dt) {
-			if (!isKinematic) {
+			// A body moved by MovePosition keeps its velocity for that step (gravity does not pile up under it).
+			if (!isKinematic && !_moving) {
 				velocity = velocity + (Physics2D.gravity * gravityScale + _force * (1f / mass)) * dt;
 			}
 			if (_moving) {
