@@ -67,7 +67,9 @@ namespace doodleRope {
 		}
 
 		/// <summary>
-		/// Each Player collider leaving the view calls this; only the first call of a run counts.
+		/// Each Player collider leaving the view calls this; only the first call of a run counts. The
+		/// world keeps running behind the results: their count-up, the wheel's prize and the market
+		/// all run on scaled time.
 		/// </summary>
 		public void gameOver() {
 			if (!_isRunning) {
@@ -75,7 +77,6 @@ namespace doodleRope {
 			}
 
 			_isRunning = false;
-			pauseGame = true;
 			AnalyticsDecorator.instance.gameOver((int)SocialDecorator.instance.score);
 			mainMenu.resultPanel.open();
 		}

@@ -25,12 +25,12 @@ namespace doodleRope {
 		private const float MinWidth = 0.8f;
 		private const float MaxWidth = 1.1f;
 		/// <summary>
-		/// Each platform is this much higher than the previous one, and shifted sideways by at
-		/// most MaxShift while staying within MaxX of the first platform.
+		/// Each platform is this much higher than the previous one and shifted sideways by at most
+		/// MaxShift, staying within MaxX of x = 0, so that a jump timed well reaches it.
 		/// </summary>
 		private const float MinStep = 2.5f;
-		private const float MaxStep = 3.25f;
-		private const float MaxShift = 2f;
+		private const float MaxStep = 3f;
+		private const float MaxShift = 1.5f;
 		private const float MaxX = 2.5f;
 		private const float CoinChance = 0.3f;
 
