@@ -361,9 +361,9 @@ namespace doodleRope
 				
 				alpha = Mathf.Clamp01 (alpha);
 				
-				// Whichever item passes the 0.1 alpha threshold becomes the selection, so dragging
-				// changes the selection without a click.
-				if (alpha > 0.1d && _selectedIndex != i) { // dispatch selection among a circle
+				// While a drag is on, whichever item passes the 0.1 alpha threshold becomes the
+				// selection, so dragging changes it without a click and a tap's selection stays.
+				if (alpha > 0.1d && _selectedIndex != i && _lastPosition.sqrMagnitude != 0) { // dispatch selection among a circle
 					
 					_selectedIndex = i; // currently most visible
 					

@@ -60,6 +60,7 @@ public class MarketPanel : Panel {
 		market.updateVehicles(productIdentifier);
 		// Re-assigning the same item re-runs the setter, so the buttons switch from Buy to Select.
 		this.item = this._selectedItem;
+		this.updateGui();
 	}
 
 	public void closeButtonClick(bool isInputEvent) {

@@ -21,6 +21,7 @@ public abstract class Play : IDisposable {
 		UnityEngine.Random.InitState(1);
 		Debug.logHandler = line => log.Add(line);
 		FyberPlugin.Fyber.fill = true;
+		FyberPlugin.Fyber.watched = true;
 		Supersonic.fill = true;
 		UnityEngine.Purchasing.StandardPurchasingModule.paid = false;
 		GameAnalyticsSDK.GameAnalytics.events.Clear();

@@ -25,11 +25,12 @@ namespace FyberPlugin {
 	public class Ad {
 		public AdFormat AdFormat { get; internal set; }
 
-		/// <summary>Plays the ad on later frames: AdStarted, then AdFinished watched to the end.</summary>
+		/// <summary>Plays the ad on later frames: AdStarted, then AdFinished watched to the end (closed early unless Fyber.watched).</summary>
 		public void Start() {
 			Debug.Log("[Fyber] Ad.Start " + AdFormat);
+			bool watched = Fyber.watched;
 			SdkLater.run(2, () => FyberCallback.started(this));
-			SdkLater.run(30, () => FyberCallback.finished(new AdResult { AdFormat = AdFormat, Status = "OK", Message = "CLOSE_FINISHED" }));
+			SdkLater.run(30, () => FyberCallback.finished(new AdResult { AdFormat = AdFormat, Status = "OK", Message = watched ? "CLOSE_FINISHED" : "CLOSE_ABORTED" }));
 		}
 
 		public override string ToString() { return "Ad(" + AdFormat + ")"; }
@@ -60,6 +61,8 @@ namespace FyberPlugin {
 	public class Fyber {
 		/// <summary>For tests and the host: false makes every request answer AdNotAvailable.</summary>
 		public static bool fill = true;
+		/// <summary>For tests and the host: false makes the viewer close a started ad early (CLOSE_ABORTED, no reward).</summary>
+		public static bool watched = true;
 
 		public static Fyber With(string appId) {
 			Debug.Log("[Fyber] With " + appId);
