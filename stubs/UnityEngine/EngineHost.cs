@@ -120,16 +120,6 @@ public static class EngineHost {
 	public static void pressKey(KeyCode key) { Input.pressKey(key); }
 	// A tap on a 3D object: OnMouseUpAsButton.
 	public static void tap(GameObject go) { go.SendMessage("OnMouseUpAsButton"); }
-	public static void tap(string name) {
-		var go = find(name);
-		if (go == null) throw new UnityException("No active object named " + name);
-		tap(go);
-	}
-	// First active scene object with this name, or null.
-	public static GameObject find(string name) {
-		foreach (var go in _objects) if (!go.destroyed && go.name == name && go.activeInHierarchy) return go;
-		return null;
-	}
 
 	// Empties the scene and resets time and input (for tests). Registrations and PlayerPrefs stay.
 	public static void reset() {

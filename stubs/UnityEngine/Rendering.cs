@@ -150,7 +150,6 @@ namespace UnityEngine {
 		public Color color = Color.white;
 		Dictionary<string, float> _floats = new Dictionary<string, float>();
 		public void SetFloat(string name, float value) { _floats[name] = value; }
-		public float GetFloat(string name) { float v; return _floats.TryGetValue(name, out v) ? v : 0f; }
 	}
 
 	public class Renderer : Component {

@@ -60,7 +60,6 @@ public class Transform : Component {
 	// Space.Self, as Unity's Rotate(axis, angle).
 	public void Rotate(Vector3 axis, float angle) { _localRotation = _localRotation * Quaternion.AngleAxis(angle, axis); }
 
-	public void SetParent(Transform parent) { SetParent(parent, true); }
 	public void SetParent(Transform parent, bool worldPositionStays) {
 		if (ReferenceEquals(parent, parentRef)) return;
 		Vector3 p = position, s = lossyScale;

@@ -7,7 +7,6 @@ namespace UnityEngine.Events {
 	public class UnityEvent {
 		List<UnityAction> _listeners = new List<UnityAction>();
 		public void AddListener(UnityAction call) { _listeners.Add(call); }
-		public void RemoveAllListeners() { _listeners.Clear(); }
 		public void Invoke() {
 			foreach (UnityAction call in _listeners.ToArray()) {
 				call();
