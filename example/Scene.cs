@@ -13,7 +13,6 @@ namespace doodleRope.Example {
 
 public static class Scene {
 	public static readonly string[] characters = { "Char1", "Char2", "Char3", "Char4", "Char5", "Char6" };
-	public static readonly string[] platformKinds = { "Platform", "PlatformFire", "PlatformIce", "PlatformSand", "PlatformGrass" };
 	public static readonly string[] sounds = { "ButtonClickSound", "SlideCharacterSound", "GoldRefillSound", "TopScoreSound",
 		"BoostBuyClickSound", "BoostPassabilityApplySound", "BoostSizeApplySound", "DownfallSound", "FortuneWheelSpinSound",
 		"FortuneWheelJackPotSound", "BalloonInSound", "BalloonOutSound" };
@@ -24,7 +23,6 @@ public static class Scene {
 	public const float playerMass = 5.5f;
 	public const float gravityScale = 1f;
 	public const float standHeight = 1.3f;
-	public static readonly Vector2 screenCentre = new Vector2(360f, 640f);
 
 	static readonly List<GameObject> _roots = new List<GameObject>();
 

@@ -113,8 +113,8 @@ namespace doodleRope {
 
 		/// <summary>
 		/// standHeight is set before any Start, because PlayerController.Start anchors the standing
-		/// player with it. Time.timeScale outlives a scene reload, so a restart from the paused
-		/// results resumes the world here.
+		/// player with it. Time.timeScale outlives a scene reload, so a restart while the game is
+		/// paused resumes the world here.
 		/// </summary>
 		public void Awake() {
 			instance = this;
@@ -153,14 +153,17 @@ namespace doodleRope {
 		}
 
 		public void Update() {
+			// The bar stays on screen behind the results, so it is refreshed whenever it is shown.
+			InstrumentBar instrumentBar = mainMenu.instrumentBar;
+			if (instrumentBar.gameObject.activeSelf) {
+				instrumentBar.score = (int)SocialDecorator.instance.score;
+				instrumentBar.scoreTop = (int)SocialDecorator.instance.scoreTop;
+				instrumentBar.coins = SettingManager.instance.coins;
+			}
+
 			if (!_isRunning) {
 				return;
 			}
-
-			InstrumentBar instrumentBar = mainMenu.instrumentBar;
-			instrumentBar.score = (int)SocialDecorator.instance.score;
-			instrumentBar.scoreTop = (int)SocialDecorator.instance.scoreTop;
-			instrumentBar.coins = SettingManager.instance.coins;
 
 			if (pauseGame) {
 				return;

@@ -212,6 +212,7 @@ public class ClimbTests : Play {
 		wait((score - best) / 12f);
 		Assert.Equal("" + score, text(top + "ScoreText"));
 		Assert.Equal(score, SocialDecorator.instance.scoreTop);
+		Assert.Equal("Best: " + score, text("MainMenu/InstrumentBar/ScoreTop/Text"));
 		Assert.Equal(score, PlayerPrefs.GetInt("score_top"));
 		Assert.Equal(1, count(log, "ReportScore " + score));
 		Assert.Contains("score_top\t" + score + "\n", File.ReadAllText(Path.Combine(EngineHost.persistentDataPath, "PlayerPrefs.txt")));

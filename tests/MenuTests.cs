@@ -224,7 +224,7 @@ public class MenuTests : PlayToResults, System.IDisposable {
 		Texture2D picture = find("MainMenu/SharePanel/Icon_1/RawImageBevel/RawImage").GetComponent<RawImage>().texture as Texture2D;
 		Assert.NotNull(picture);
 		Assert.Equal(800, picture.width);
-		string message = "I climbed 1 platforms in Up and Rise! Can you beat me?\nwww.jaldator.com/games/upandrise";
+		string message = "I climbed 1 platforms! Can you beat me?\nwww.jaldator.com/games/upandrise";
 		Assert.Equal(message, find("MainMenu/SharePanel/Icon_1").GetComponent<ShareItemRenderer>().shareText);
 		press("MainMenu/SharePanel/ShareButton");
 		string file = Path.Combine(Application.persistentDataPath, "ShareScreenShot.png");

@@ -265,7 +265,7 @@ public class ShopTests : Play {
 		Assert.Equal("Char32", game.playerOne.connected.character.name);
 	}
 
-	// The market's own balance and count after a buy: fails on the current code (see the report).
+	// The market's own balance and count after a buy.
 	[Fact]
 	public void aBuyInTheMarketShowsTheNewBalance() {
 		s.coins = 250;
@@ -279,7 +279,7 @@ public class ShopTests : Play {
 		Assert.Equal("2/6", text(market + "CountText"));
 	}
 
-	// Issue 12 mend 4: fails on the current code, the carousel takes the selection back (see the report).
+	// A tapped item stays selected: the carousel does not take the selection back.
 	[Fact]
 	public void aTapOnAMarketItemSelectsIt() {
 		fall();
@@ -290,7 +290,7 @@ public class ShopTests : Play {
 		Assert.Equal("Fireman", text(market + "LabelText"));
 	}
 
-	// Issue 12 mend 2: the wheel's own open runs, so it spins again on the next opening.
+	// The wheel's own open runs, so it spins again on the next opening.
 	[Fact]
 	public void theWheelGrantsItsPrizeAndSpinsAgainOnTheNextOpening() {
 		fall();
@@ -311,11 +311,12 @@ public class ShopTests : Play {
 			Assert.NotEqual(coins + passability + size, s.coins + s.getBoostCount("Passability") + s.getBoostCount("Size"));
 			press(state + "/BackButton");
 			Assert.False(shown(menu + "FortuneWheelPanel"));
+			Assert.Equal("" + s.coins, text(menu + "InstrumentBar/Coins/Text"));
 			Assert.True(shown(results));
 		}
 	}
 
-	// Issue 12 mend 3. Nothing in the game asks for the overtaking friend yet: the run signs in and the test loads
+	// Nothing in the game asks for the overtaking friend yet: the run signs in and the test loads
 	// the friends' board itself. Scores far above any run, as the platform's board lives for the whole process.
 	[Fact]
 	public void theOvertakingFriendIsTheHighestScoreBelowTheDistance() {

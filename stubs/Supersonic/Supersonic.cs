@@ -3,13 +3,8 @@ using System;
 using UnityEngine;
 
 public class SupersonicError {
-	private readonly int _code;
-	private readonly string _description;
-
-	public SupersonicError(int code, string description) {
-		_code = code;
-		_description = description;
-	}
+	private int _code;
+	private string _description;
 
 	public int getCode() { return _code; }
 	public string getDescription() { return _description; }

@@ -22,7 +22,6 @@ public static class EngineHost {
 	static readonly List<MonoBehaviour> _behaviours = new List<MonoBehaviour>();
 	static readonly List<MonoBehaviour> _pending = new List<MonoBehaviour>();
 	static readonly List<GameObject> _pendingObjects = new List<GameObject>();
-	static readonly List<Object> _destroyQueue = new List<Object>();
 	static readonly List<GameObject> _becameVisible = new List<GameObject>();
 	static readonly List<Invocation> _invokes = new List<Invocation>();
 	static readonly Dictionary<(Type, string), (MethodInfo, int)> _methods = new Dictionary<(Type, string), (MethodInfo, int)>();
@@ -43,7 +42,6 @@ public static class EngineHost {
 		get { return _persistentDataPath; }
 		set { _persistentDataPath = value; Directory.CreateDirectory(value); }
 	}
-	public static void screen(int width, int height) { Screen.width = width; Screen.height = height; }
 
 	public static void registerScene(int index, Action builder) { _scenes[index] = builder; }
 	public static void registerPrefab(string resourcesPath, Func<GameObject> builder) { _prefabs[resourcesPath] = builder; }
@@ -75,7 +73,7 @@ public static class EngineHost {
 		for (int i = 0; i < frames; i++) frame();
 	}
 
-	// One frame: input, Start, fixed steps (FixedUpdate then Physics2D), Update, due Invokes, Destroys,
+	// One frame: input, Start, fixed steps (FixedUpdate then Physics2D), Update, due Invokes,
 	// OnBecameVisible, then a requested scene load.
 	public static void frame() {
 		if (_inFrame) throw new InvalidOperationException("EngineHost.frame() called during a frame");
@@ -103,7 +101,6 @@ public static class EngineHost {
 			runStarts();
 			foreach (var mb in _behaviours.ToArray()) if (mb.live && mb.started && !mb.destroyed) message(mb, "Update");
 			runInvokes();
-			runDestroys();
 			var visible = _becameVisible.ToArray();
 			var sent = new HashSet<GameObject>();
 			_becameVisible.Clear();
@@ -279,7 +276,7 @@ public static class EngineHost {
 		Debug.logHandler?.Invoke(e.ToString());
 	}
 
-	// ---- Invoke, Destroy, FindObjectsOfType ----
+	// ---- Invoke, scene teardown, FindObjectsOfType ----
 
 	internal static void invoke(MonoBehaviour mb, string name, float delay) {
 		_invokes.Add(new Invocation { target = mb, method = name, due = Time.scaled + delay, order = _invokeCount++ });
@@ -302,34 +299,12 @@ public static class EngineHost {
 		}
 	}
 
-	// Destroy takes effect at the end of the frame.
-	internal static void destroyLater(Object obj) {
-		if (!ReferenceEquals(obj, null) && !obj.destroyed && !_destroyQueue.Contains(obj)) _destroyQueue.Add(obj);
-	}
-	static void runDestroys() {
-		while (_destroyQueue.Count > 0) {
-			var queue = _destroyQueue.ToArray();
-			_destroyQueue.Clear();
-			foreach (var obj in queue) destroyNow(obj);
-		}
-		compact();
-	}
-	static void destroyNow(Object obj) {
-		if (obj.destroyed) return;
-		if (obj is GameObject go) {
-			if (go.prefabPath != null) return;
-			teardown(go);
-			var parent = go.transform.parentRef;
-			if (!(parent is null)) parent.children.Remove(go.transform);
-			go.transform.parentRef = null;
-		} else if (obj is Component c && !(c is Transform)) {
-			if (c is MonoBehaviour mb) {
-				if (mb.live) { mb.live = false; message(mb, "OnDisable"); }
-				if (mb.awoken) message(mb, "OnDestroy");
-			}
-			c.gameObject.components.Remove(c);
-			c.destroyed = true;
-		}
+	static void destroyNow(GameObject go) {
+		if (go.destroyed || go.prefabPath != null) return;
+		teardown(go);
+		var parent = go.transform.parentRef;
+		if (!(parent is null)) parent.children.Remove(go.transform);
+		go.transform.parentRef = null;
 	}
 	static void teardown(GameObject go) {
 		foreach (var c in go.components.ToArray()) {
@@ -351,7 +326,6 @@ public static class EngineHost {
 	static void clearScene() {
 		foreach (var go in _objects.ToArray()) if (!go.destroyed && go.transform.parentRef is null) destroyNow(go);
 		foreach (var go in _objects.ToArray()) if (!go.destroyed) destroyNow(go);
-		_destroyQueue.Clear();
 		compact();
 	}
 

@@ -16,7 +16,6 @@ public static class Mathf {
 	public static float Sin(float f) { return (float)Math.Sin(f); }
 	public static float Lerp(float a, float b, float t) { return a + (b - a) * Clamp01(t); }
 	public static int Max(int a, int b) { return a > b ? a : b; }
-	public static float Max(float a, float b) { return a > b ? a : b; }
 	public static float Pow(float f, float p) { return (float)Math.Pow(f, p); }
 	public static float Sign(float f) { return f >= 0f ? 1f : -1f; }
 	public static int RoundToInt(float f) { return (int)Math.Round(f); }
@@ -48,10 +47,7 @@ public struct Vector2 {
 	}
 	public static Vector2 operator +(Vector2 a, Vector2 b) { return new Vector2(a.x + b.x, a.y + b.y); }
 	public static Vector2 operator -(Vector2 a, Vector2 b) { return new Vector2(a.x - b.x, a.y - b.y); }
-	public static Vector2 operator -(Vector2 a) { return new Vector2(-a.x, -a.y); }
 	public static Vector2 operator *(Vector2 a, float d) { return new Vector2(a.x * d, a.y * d); }
-	public static Vector2 operator *(float d, Vector2 a) { return new Vector2(a.x * d, a.y * d); }
-	public static Vector2 operator /(Vector2 a, float d) { return new Vector2(a.x / d, a.y / d); }
 	public static implicit operator Vector2(Vector3 v) { return new Vector2(v.x, v.y); }
 	public static implicit operator Vector3(Vector2 v) { return new Vector3(v.x, v.y, 0f); }
 	public override string ToString() { return string.Format(CultureInfo.InvariantCulture, "({0:F1}, {1:F1})", x, y); }
@@ -60,7 +56,6 @@ public struct Vector2 {
 public struct Vector3 {
 	public float x, y, z;
 	public Vector3(float x, float y, float z) { this.x = x; this.y = y; this.z = z; }
-	public Vector3(float x, float y) { this.x = x; this.y = y; z = 0f; }
 	public static Vector3 zero { get { return new Vector3(0f, 0f, 0f); } }
 	public static Vector3 one { get { return new Vector3(1f, 1f, 1f); } }
 	public static Vector3 up { get { return new Vector3(0f, 1f, 0f); } }
@@ -83,8 +78,6 @@ public struct Vector3 {
 	public static Vector3 operator -(Vector3 a, Vector3 b) { return new Vector3(a.x - b.x, a.y - b.y, a.z - b.z); }
 	public static Vector3 operator -(Vector3 a) { return new Vector3(-a.x, -a.y, -a.z); }
 	public static Vector3 operator *(Vector3 a, float d) { return new Vector3(a.x * d, a.y * d, a.z * d); }
-	public static Vector3 operator *(float d, Vector3 a) { return new Vector3(a.x * d, a.y * d, a.z * d); }
-	public static Vector3 operator /(Vector3 a, float d) { return new Vector3(a.x / d, a.y / d, a.z / d); }
 	public override string ToString() { return string.Format(CultureInfo.InvariantCulture, "({0:F1}, {1:F1}, {2:F1})", x, y, z); }
 }
 

@@ -23,9 +23,7 @@ public class Object {
 	public override int GetHashCode() { return base.GetHashCode(); }
 	public override string ToString() { return destroyed ? "null" : name + " (" + GetType().FullName + ")"; }
 
-	public static void Destroy(Object obj) { EngineHost.destroyLater(obj); }
 	public static Object Instantiate(Object original) { return EngineHost.instantiate(original); }
-	public static T Instantiate<T>(T original) where T : Object { return (T)EngineHost.instantiate(original); }
 	public static Object[] FindObjectsOfType(Type type) { return EngineHost.findObjectsOfType(type); }
 }
 
@@ -34,7 +32,6 @@ public class Component : Object {
 	public Component() { gameObject = GameObject.adding; }
 	public Transform transform { get { return gameObject.transform; } }
 	public override string name { get { return gameObject.name; } set { gameObject.name = value; } }
-	public string tag { get { return gameObject.tag; } set { gameObject.tag = value; } }
 	public bool CompareTag(string tag) { return gameObject.CompareTag(tag); }
 	public T GetComponent<T>() { return gameObject.GetComponent<T>(); }
 	public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return gameObject.GetComponentsInChildren<T>(includeInactive); }
@@ -58,7 +55,6 @@ public class MonoBehaviour : Behaviour {
 	public void Invoke(string methodName, float time) { EngineHost.invoke(this, methodName, time); }
 	public bool IsInvoking(string methodName) { return EngineHost.isInvoking(this, methodName); }
 	public void CancelInvoke(string methodName) { EngineHost.cancelInvoke(this, methodName); }
-	public void CancelInvoke() { EngineHost.cancelInvoke(this, null); }
 }
 
 public sealed class GameObject : Object {
@@ -71,7 +67,6 @@ public sealed class GameObject : Object {
 	public string tag { get; set; } = "Untagged";
 	public int layer { get; set; }
 
-	public GameObject() : this("New Game Object") {}
 	public GameObject(string name) : this(name, null, true) {}
 	public GameObject(string name, params Type[] components) : this(name, components, true) {}
 	GameObject(string name, Type[] types, bool scene) {

@@ -29,7 +29,6 @@ public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
 public enum KeyCode { None = 0, Backspace = 8, Return = 13, Escape = 27, Space = 32 }
 
 public struct Touch {
-	public int fingerId { get; internal set; }
 	public Vector2 position { get; internal set; }
 	public Vector2 deltaPosition { get; internal set; }
 	public TouchPhase phase { get; internal set; }
@@ -182,7 +181,6 @@ public static class Debug {
 // Resources.Load returns the prefab that the host registered for the path (EngineHost.registerPrefab), or null.
 public static class Resources {
 	public static Object Load(string path) { return EngineHost.prefab(path); }
-	public static T Load<T>(string path) where T : Object { return EngineHost.prefab(path) as T; }
 }
 
 public struct LayerMask {
@@ -211,7 +209,6 @@ public sealed class CrashReport {
 }
 
 public class UnityException : Exception {
-	public UnityException() {}
 	public UnityException(string message) : base(message) {}
 }
 

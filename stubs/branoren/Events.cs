@@ -12,7 +12,7 @@ public class CustomEvent {
 
 public class ConsoleEvent : CustomEvent {
 	public string command { get; }
-	public ConsoleEvent(string command) : base("executeCommand") { this.command = command; }
+	private ConsoleEvent() : base("executeCommand") {}
 }
 
 // Listeners per event type; a listener may add or remove listeners while it runs.
