@@ -53,6 +53,22 @@ public class MenuTests : PlayToResults, System.IDisposable {
 
 	PausePanel pausePanel { get { return game.mainMenu.pausePanel; } }
 
+	// Starts the game again on the same data folder, as a new process does: what lives only in memory is gone
+	// and the stand-ins read their files again.
+	void restart() {
+		string data = EngineHost.persistentDataPath;
+		EngineHost.persistentDataPath = Path.Combine(data, "elsewhere");
+		Assert.False(FB.IsLoggedIn);
+		EngineHost.persistentDataPath = data;
+		SocialDecorator.instance.scoreTop = 0;
+		GameStateManager.HighScore = 0;
+		GameStateManager.username = null;
+		EngineHost.reset();
+		UnityEngine.Random.InitState(1);
+		EngineHost.loadScene(0);
+		EngineHost.frame();
+	}
+
 	bool on(string toggle) {
 		Assert.NotEqual(shown(pause + toggle + "/EnabledButton"), shown(pause + toggle + "/DisabledButton"));
 		return shown(pause + toggle + "/EnabledButton");
@@ -169,6 +185,15 @@ public class MenuTests : PlayToResults, System.IDisposable {
 		Assert.Contains("[Facebook] API POST /me/scores", log);
 		Assert.Contains("[Facebook] graph answered me/scores", log);
 		Assert.Equal(1, GameStateManager.HighScore);
+
+		// The login outlives the process, and the next best is posted.
+		restart();
+		Assert.True(FBLogin.isLoggedIn);
+		Assert.True(FBLogin.HavePublishActions);
+		log.Clear();
+		fallToResults();
+		wait(0.1f);
+		Assert.Contains("[Facebook] graph answered me/scores", log);
 		press(results + "Actions/SettingsButton");
 		Assert.True(shown(pause + "Social/FacebookDisconnectButton"));
 		press(pause + "Social/FacebookDisconnectButton");
@@ -176,6 +201,8 @@ public class MenuTests : PlayToResults, System.IDisposable {
 		Assert.True(shown(pause + "Social/FacebookButton"));
 		Assert.False(shown(pause + "Social/FacebookDisconnectButton"));
 		Assert.False(SettingManager.instance.isFBLoggedIn);
+		restart();
+		Assert.False(FBLogin.isLoggedIn);
 	}
 
 	// The publish prompt waits one second on the open pause panel; reopening the panel cancels it, and a best
