@@ -339,6 +339,8 @@ public static class Scene {
 		sliced(safe.transform, out safe.slicedTransform, out safe.leftTransform, out safe.middleTransform, out safe.rightTransform);
 		if (typeof(T) == typeof(PlatformIceController)) {
 			obj("BurstParticles", go.transform, typeof(ParticleSystem));
+			// The standing player slides with its partner's swing, off the ice within a few seconds.
+			p.slip = 2.5f;
 		}
 		if (typeof(T) == typeof(PlatformSandController)) {
 			for (int i = 1; i <= 3; i++) {

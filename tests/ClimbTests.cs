@@ -46,7 +46,7 @@ public class ClimbTests : Play {
 	}
 
 	// Taps at the swing's height on the side given for each jump of seed 8's climb (found with the example).
-	static readonly float[] Climb8 = { 70f, -70f, 70f, -70f, 70f, -70f, 70f, 70f, -70f };
+	static readonly float[] Climb8 = { -70f, 50f, 70f, -70f, 70f, -70f, 64f, 70f, -70f };
 
 	// Taps at the bottom of the swing until the pair falls out of view and the results open.
 	void fall() {
@@ -162,13 +162,29 @@ public class ClimbTests : Play {
 			Assert.Equal(1f, piece.localScale.x);
 		}
 
-		// The example's ice has no slip, so this landing at its edge is how a player leaves it.
-		PlatformController ice = landOn(9, -64f);
+		// Ice slides the standing player with its partner's swing until it slides off.
+		PlatformController ice = landOn(15, -50f);
 		Assert.IsType<PlatformIceController>(ice);
 		player = standing;
+		float x = player.transform.position.x;
 		wait(1f);
+		Assert.Equal(PlayerController.State.Stand, player.state);
+		Assert.True(Mathf.Abs(player.transform.position.x - x) > 0.5f);
+		wait(4f);
 		Assert.Equal(PlayerController.State.Fly, player.state);
 		Assert.Null(ice.player);
+		Assert.Equal(3, s.platformFallCount);
+
+		// A harmless ice does not slide.
+		s.refillBoostCount("Passability", 1);
+		begin(15);
+		press("MainMenu/BoostBar/Boosts/PassabilityBoostIcon");
+		Assert.Equal(1, tapAt(-50f));
+		player = standing;
+		x = player.transform.position.x;
+		wait(5f);
+		Assert.Equal(PlayerController.State.Stand, player.state);
+		Assert.True(Mathf.Abs(player.transform.position.x - x) < 0.05f);
 		Assert.Equal(3, s.platformFallCount);
 
 		PlatformController grass = landOn(8, 70f);
