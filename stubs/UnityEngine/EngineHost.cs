@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine: the player loop (lifecycle messages, time, invokes, destroys, scenes, prefabs) and the host's controls.
+// Stand-in for the Unity engine: the player loop (lifecycle messages, time, invokes, scenes, prefabs) and the host's controls.
 using System;
 using System.Collections.Generic;
 using System.IO;
