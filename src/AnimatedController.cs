@@ -79,6 +79,7 @@ namespace doodleRope{
       scale.x = (0.925f+0.05f) + Mathf.Sin(Mathf.PI + Time.timeSinceLevelLoad * 14f) * 0.075f;
       scale.y = scale.x;
       scale.z = scale.x;
+      transform.localScale = scale;
     }
     public void updateFlop(float value) {
       _standValue = 0f;

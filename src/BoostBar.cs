@@ -55,8 +55,7 @@ namespace doodleRope
 						DoodleRope.instance.mainMenu.tutorialPanel.openBoosterSlide();
 					}
 				}
-				// Assumes nextPlatform is set here; a null next platform throws.
-				if (platform.width >= 1.25f && platform.nextPlatform.width >= 1.25f)
+				if (platform.width >= 1.25f && platform.nextPlatform != null && platform.nextPlatform.width >= 1.25f)
 					_sizeButton.interactable = false;
 				else
 					_sizeButton.interactable = true;

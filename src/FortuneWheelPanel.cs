@@ -126,7 +126,7 @@ namespace doodleRope
 			_stateResultTransform.FindChild("BackButton").FindChild("Text").GetComponent<Text>().text = LocaleManager.getString("result_continue");
 			_stateJackPotTransform.FindChild("LabelText").GetComponent<Text>().text = LocaleManager.getString("fortune_wheel_jackpot");
 			_stateJackPotTransform.FindChild("Text").GetComponent<Text>().text = LocaleManager.getString("fortune_wheel_won");
-			_stateResultTransform.FindChild("BackButton").FindChild("Text").GetComponent<Text>().text = LocaleManager.getString("result_continue");
+			_stateJackPotTransform.FindChild("BackButton").FindChild("Text").GetComponent<Text>().text = LocaleManager.getString("result_continue");
 		}
 		
 		public void Awake() {

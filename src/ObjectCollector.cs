@@ -21,10 +21,11 @@ namespace doodleRope{
       Vector3 cameraPosition = cameraTransform.localPosition;
 
       Vector3 position = transform.localPosition;
-      // The new y is only computed in a local copy and never assigned back to the transform.
+      // Follows the camera upward, never down.
       if (cameraPosition.y > position.y) {
         position.y = cameraPosition.y;
       }
+      transform.localPosition = position;
     }
   }
 }

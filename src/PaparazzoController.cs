@@ -34,8 +34,8 @@ namespace doodleRope
 			_screenShotBackground.readPixels();
 			_screenShotForeground.readPixels();
 
-			// Each call creates a new Texture2D, and the texture it replaces is not destroyed
-			// here.
+			// Each call creates a new Texture2D, so the one it replaces is destroyed.
+			Destroy(_screenShotResult.texture);
 			_screenShotResult.texture = combine(_screenShotBackground.texture, _screenShotForeground.texture);
 
 			return _screenShotResult;
@@ -48,9 +48,8 @@ namespace doodleRope
 		public void activate(float delay, Camera camera, Camera foreground, string characterName = ""){
 			Console.trace("PaparazzoController::activate()");
 
-			ScreenshotData screenShotData = _screenShotBackground;
-			// The name goes on the background data, which is not the result object that
-			// getScreenshotByIndex returns.
+			// The name goes on the result that getScreenshotByIndex returns.
+			ScreenshotData screenShotData = _screenShotResult;
 			screenShotData.name = characterName;
 
 			_cameraCurrent = camera;

@@ -18,10 +18,11 @@ namespace doodleRope{
       Vector3 cameraPosition = cameraTransform.localPosition;
 
       Vector3 position = transform.localPosition;
-      // Same upward-follow calculation as ObjectCollector, also never written back.
+      // Follows the camera upward, never down, as ObjectCollector does.
       if (cameraPosition.y > position.y) {
         position.y = cameraPosition.y;
       }
+      transform.localPosition = position;
     }
   }
 }

@@ -271,7 +271,7 @@ namespace doodleRope{
         Gizmos.color = new Color(1f, 1f, 1f, 1f);
         Gizmos.DrawWireSphere(transform.position, distance);
       } else if (state == State.Flop) {
-      } else if (state == State.Fly) {
+      } else if (state == State.Fly && _rigidbody != null) {
         GizmosLite.color = new Color(1f, 1f, 0f, 0.5f);
         GizmosLite.drawArrowXY(_rigidbody.position, _rushForce, 0.65f, 25f);
       }

@@ -76,8 +76,7 @@ namespace doodleRope
 				androidIntent.Call<AndroidJavaObject>("putExtra", intentClass.GetStatic<string>("EXTRA_STREAM"), uriObject);
 				androidIntent.Call<AndroidJavaObject>("putExtra", intentClass.GetStatic<string>("EXTRA_TEXT"), shareItemRenderer.shareText);
 				androidIntent.Call<AndroidJavaObject>("putExtra", intentClass.GetStatic<string>("EXTRA_SUBJECT"), "Out of Brakes " + shareItemRenderer.label);
-				// The declared MIME type is JPEG although the file contents are PNG.
-				androidIntent.Call<AndroidJavaObject>("setType", "image/jpeg");
+				androidIntent.Call<AndroidJavaObject>("setType", "image/png");
 				
 				AndroidJavaClass unity = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
 				AndroidJavaObject currentActivity = unity.GetStatic<AndroidJavaObject>("currentActivity");

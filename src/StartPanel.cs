@@ -17,6 +17,8 @@ namespace doodleRope
 
         private Text _labelText;
 
+        private bool _isStartButtonShifted;
+
         public void facebookButtonClick(bool isInputEvent)
         {
             if (isInputEvent)
@@ -108,15 +110,15 @@ namespace doodleRope
             facebookTransform = buttonsTransform.FindChild("FacebookButton");
             facebookTransform.gameObject.SetActive(!SettingManager.instance.isFBLoggedIn);
 
-            if (!facebookTransform.gameObject.activeSelf)
+            if (!facebookTransform.gameObject.activeSelf && !_isStartButtonShifted)
             {
                 Transform startButtonTransform = buttonsTransform.FindChild("StartGameButton");
                 RectTransform startRectTransform = startButtonTransform.GetComponent<RectTransform>();
 
-                // Moves the start button 160 units left when the social button is hidden; this
-                // shift builds up each time open runs while logged in.
+                // Moves the start button 160 units left, once, when the social button is hidden.
                 startRectTransform.offsetMin -= new Vector2(160, 0);
                 startRectTransform.offsetMax -= new Vector2(160, 0);
+                _isStartButtonShifted = true;
             }
 
             updateLocale();

@@ -53,6 +53,7 @@ namespace doodleRope {
 		}
 
 		public void OnDrawGizmos() {
+			if (_rigidbody == null) return;
 			Gizmos.color = Color.white;
 			Gizmos.DrawLine(_rigidbody.position, _connectedPosition+ _rigidbody.position );
 			Gizmos.DrawLine(_rigidbody.position, _nextPosition+ _rigidbody.position );

@@ -81,7 +81,11 @@ namespace doodleRope
 		
 		public Transform vehicle {
 			set {
-				ObjectPool.poolInstance(_solidTransform.gameObject);
+				// The vehicle shown before goes back to the pool.
+				if (_solidTransform != null) {
+					ObjectPool.poolInstance(_solidTransform.gameObject);
+				}
+				_solidTransform = value;
 				
 				content_1_Transform = value;
 				content_1_Transform.parent = _playerTransform;

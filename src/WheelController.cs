@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System;
+using System.Linq;
 using UnityEngine;
 using branoren;
 using S = branoren.StringUtility;
@@ -51,8 +52,8 @@ namespace doodleRope
 			if (_probabilityList.Count != 100) {
 				throw new UnityException("Wheel's overall probability is " + _probabilityList.Count + "%, should be 100%.");
 			}
-			// Shuffles with a random comparer, and the first slot is the result.
-			_probabilityList.Sort((x, y) => UnityEngine.Random.Range(-1, 2));
+			// Shuffles by a random key for each slot, and the first slot is the result.
+			_probabilityList = _probabilityList.OrderBy(x => UnityEngine.Random.value).ToList();
 		}
 
 		public WheelSegmentData resultSegment {

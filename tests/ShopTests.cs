@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using GameAnalyticsSDK;
 using UnityEngine.UI;
 using Xunit;
@@ -171,6 +172,10 @@ public class ShopTests : Play {
 		Assert.Equal(1, stand.platformIndex);
 		Assert.False(enabled(bar + "PassabilityBoostIcon"));
 		Assert.False(enabled(bar + "SizeBoostIcon"));
+		// The top platform has no next one to be harmless or wide with it: both unlock.
+		PlatformController top = Array.Find(platforms, p => ((PlatformController)p).nextPlatform == null) as PlatformController;
+		game.mainMenu.boostBar.updateBoosters(top);
+		Assert.True(enabled(bar + "PassabilityBoostIcon") && enabled(bar + "SizeBoostIcon"));
 	}
 
 	// Two falls were saved; the fire platform drops the pair a third time and the next landing shows the slides.
@@ -290,7 +295,7 @@ public class ShopTests : Play {
 		Assert.Equal("Fireman", text(market + "LabelText"));
 	}
 
-	// The wheel's own open runs, so it spins again on the next opening.
+	// The wheel's own open runs, so it spins again on the next opening; the odds follow the percents.
 	[Fact]
 	public void theWheelGrantsItsPrizeAndSpinsAgainOnTheNextOpening() {
 		fall();
@@ -313,6 +318,17 @@ public class ShopTests : Play {
 			Assert.False(shown(menu + "FortuneWheelPanel"));
 			Assert.Equal("" + s.coins, text(menu + "InstrumentBar/Coins/Text"));
 			Assert.True(shown(results));
+		}
+		// Each spin lands on a segment as often as its percent.
+		WheelController spinner = find(wheel + "Wheel").GetComponent<WheelController>();
+		var wins = new Dictionary<WheelSegmentData, int>();
+		for (int k = 0; k < 4000; k++) {
+			spinner.spin(() => { });
+			wins[spinner.resultSegment] = wins.GetValueOrDefault(spinner.resultSegment) + 1;
+		}
+		Assert.Equal(8, wins.Count);
+		foreach (var won in wins) {
+			Assert.InRange(won.Value / 40f, won.Key.probability - 2.5f, won.Key.probability + 2.5f);
 		}
 	}
 

@@ -23,6 +23,8 @@ public class Object {
 	public override int GetHashCode() { return base.GetHashCode(); }
 	public override string ToString() { return destroyed ? "null" : name + " (" + GetType().FullName + ")"; }
 
+	// Frees an asset such as a texture: from then on it equals null.
+	public static void Destroy(Object obj) { obj.destroyed = true; }
 	public static Object Instantiate(Object original) { return EngineHost.instantiate(original); }
 	public static Object[] FindObjectsOfType(Type type) { return EngineHost.findObjectsOfType(type); }
 }
