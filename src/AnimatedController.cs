@@ -100,6 +100,7 @@ namespace doodleRope{
 
       Vector3 position = transform.localPosition;
       position.y = 0f + Mathf.Sin(Time.timeSinceLevelLoad * 14f) * 0.1f;
+      transform.localPosition = position;
 
       Vector3 scale = transform.localScale;
       scale.x = (0.925f+0.05f) + Mathf.Cos(Mathf.PI + _standValue) * 0.075f;
