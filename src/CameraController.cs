@@ -73,7 +73,7 @@ namespace doodleRope{
             Vector3 diff = (centerPosition - cameraPosition);
             // Speed is proportional to distance: at 3 units away it moves toward the target at 18
             // units per second, then is further eased by the 0.15 lerp.
-            interpVelocity = (float)diff.magnitude * 6f;
+            interpVelocity = diff.magnitude * 6f;
 
             Vector3 targetPosition = transform.parent.position + diff.normalized * interpVelocity * Time.deltaTime;
             transform.parent.position = Vector3.Lerp(this.transform.parent.position, targetPosition, 0.15f);
@@ -87,7 +87,7 @@ namespace doodleRope{
           Vector3 cameraPosition = transform.parent.position;
           Vector3 diff  = (targetPosition - cameraPosition);
           
-          interpVelocity = (float)diff.magnitude * 6f;
+          interpVelocity = diff.magnitude * 6f;
           targetPosition = transform.parent.position + diff.normalized * interpVelocity * Time.deltaTime;
           transform.parent.position = Vector3.Lerp(transform.parent.position, targetPosition, 0.15f);
         }

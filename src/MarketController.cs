@@ -306,7 +306,7 @@ namespace doodleRope
 			
 			// The selected item is placed at -PI/2, which updateList treats as the front-center
 			// slot.
-			_scroll = -((float)_selectedIndex * _sectorAngle + (Mathf.PI / 2)); // scroll circle angle
+			_scroll = -(_selectedIndex * _sectorAngle + (Mathf.PI / 2)); // scroll circle angle
 			
 			_scrollOriginal = _scroll; // original scroll
 		}
@@ -348,7 +348,7 @@ namespace doodleRope
 		void updateList() { // circle list - iterate itemRenderers in circle		
 			for (var i = 0; i < _itemRendererList.Count; i++) 
 			{
-				var angle = _scroll + ((float)i * _sectorAngle);
+				var angle = _scroll + (i * _sectorAngle);
 				
 				var position = new Vector3();	 // 3D position container
 				
@@ -510,7 +510,7 @@ namespace doodleRope
 				
 				// When _scrollToPosition reaches 0 the weight is 1, so the selected item ends
 				// exactly at -PI/2.
-				_scroll = Mathf.Lerp(_scroll, -((float)_selectedIndex * _sectorAngle + (Mathf.PI / 2)), 1f - LerpEase.easeInOut(_scrollToPosition));  
+				_scroll = Mathf.Lerp(_scroll, -(_selectedIndex * _sectorAngle + (Mathf.PI / 2)), 1f - LerpEase.easeInOut(_scrollToPosition));  
 			}
 			
 			// The horizontal drag velocity is turned into angle at 0.0045 rad per pixel per frame,

@@ -70,8 +70,8 @@ namespace doodleRope {
 			// clicks do not relabel the whole menu each time.
 			if (SettingManager.instance.locale != LocaleManager.locale) {
 				LocaleManager.locale = SettingManager.instance.locale;
-				(DoodleRope.instance.mainMenu.instrumentBar).updateLocale();
-				(DoodleRope.instance.mainMenu.resultPanel).updateLocale();
+				DoodleRope.instance.mainMenu.instrumentBar.updateLocale();
+				DoodleRope.instance.mainMenu.resultPanel.updateLocale();
 				updateLocale();
 			}
 		}
@@ -242,15 +242,15 @@ namespace doodleRope {
 		}
 
 		public void updateLocale() {
-			(facebookTransform.FindChild("Text").GetComponent<Text>()).text = LocaleManager.getString("pause_facebook");
-			(_adsTransform.FindChild("Text").GetComponent<Text>()).text = LocaleManager.getString("pause_ads");
-			(_musicTransform.FindChild("Text").GetComponent<Text>()).text = LocaleManager.getString("pause_music");
-			(_soundTransform.FindChild("Text").GetComponent<Text>()).text = LocaleManager.getString("pause_sound");
-			(_aboutTransform.FindChild("Text").GetComponent<Text>()).text = LocaleManager.getString("pause_about");
-			(_shadowsTransform.FindChild("Text").GetComponent<Text>()).text = LocaleManager.getString("pause_shadows");
-			(_restoreTransform.FindChild("Text").GetComponent<Text>()).text = LocaleManager.getString("pause_restore");
-			(_languageTransform.FindChild("Text").GetComponent<Text>()).text = LocaleManager.getString("pause_language");
-			(_okTransform.FindChild("Text").GetComponent<Text>()).text = LocaleManager.getString("pause_resume");
+			facebookTransform.FindChild("Text").GetComponent<Text>().text = LocaleManager.getString("pause_facebook");
+			_adsTransform.FindChild("Text").GetComponent<Text>().text = LocaleManager.getString("pause_ads");
+			_musicTransform.FindChild("Text").GetComponent<Text>().text = LocaleManager.getString("pause_music");
+			_soundTransform.FindChild("Text").GetComponent<Text>().text = LocaleManager.getString("pause_sound");
+			_aboutTransform.FindChild("Text").GetComponent<Text>().text = LocaleManager.getString("pause_about");
+			_shadowsTransform.FindChild("Text").GetComponent<Text>().text = LocaleManager.getString("pause_shadows");
+			_restoreTransform.FindChild("Text").GetComponent<Text>().text = LocaleManager.getString("pause_restore");
+			_languageTransform.FindChild("Text").GetComponent<Text>().text = LocaleManager.getString("pause_language");
+			_okTransform.FindChild("Text").GetComponent<Text>().text = LocaleManager.getString("pause_resume");
 		}
 
 		/// <summary>

@@ -36,7 +36,7 @@ namespace doodleRope
 				
 				var index = length * _progress;
 				
-				restoreState((int)Mathf.RoundToInt(index));
+				restoreState(Mathf.RoundToInt(index));
 			}
 			
 			get {return _progress;}

@@ -106,7 +106,7 @@ namespace doodleRope
 		}
 
 		public void updateLocale() {
-			(transform.FindChild("ShareButton").FindChild("Text").GetComponent<Text>()).text = LocaleManager.getString("share_label");
+			transform.FindChild("ShareButton").FindChild("Text").GetComponent<Text>().text = LocaleManager.getString("share_label");
 		}
 	}
 

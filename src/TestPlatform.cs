@@ -12,7 +12,7 @@ namespace doodleRope {
 		}
 
 		public void OnCollisionEnter2D(Collision2D collision) {
-			Console.trace("PlatformCollector::OnCollisionEnter2D: " + gameObject.name + " - " + collision.gameObject.name + " - " + (bool)collision.enabled);
+			Console.trace("PlatformCollector::OnCollisionEnter2D: " + gameObject.name + " - " + collision.gameObject.name + " - " + collision.enabled);
 		}
 
 	}
