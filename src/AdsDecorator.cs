@@ -240,7 +240,7 @@ namespace doodleRope
             Console.warning("EnableFyber");
             FyberLogger.EnableLogging(false);
 
-            Settings settings = Fyber.With("YOUR_FYBER_APP_ID")
+            Fyber.With("YOUR_FYBER_APP_ID")
                .WithSecurityToken("YOUR_FYBER_SECURITY_TOKEN")
                .Start();
         }

@@ -24,8 +24,6 @@ namespace doodleRope
 		
 		public override void open() {
 			base.open();
-			// The current locale is read but not used.
-			String currLocale = SettingManager.instance.locale;
 			updateLocale();
 		}
 		

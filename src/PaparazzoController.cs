@@ -49,8 +49,7 @@ namespace doodleRope
 			Console.trace("PaparazzoController::activate()");
 
 			// The name goes on the result that getScreenshotByIndex returns.
-			ScreenshotData screenShotData = _screenShotResult;
-			screenShotData.name = characterName;
+			_screenShotResult.name = characterName;
 
 			_cameraCurrent = camera;
 			_cameraForegroundCurrent = foreground;

@@ -227,7 +227,6 @@ namespace doodleRope{
       DoodleRope.instance.soundManager.postponeCharacterVoice();
       DoodleRope.instance.soundManager.cancelGameOver();
 
-      PlayerController connected = this.connected;
       // The partner must enter Flop before this player stands, so it begins swinging from the new
       // anchor.
       connected.state = State.Flop;
@@ -461,11 +460,6 @@ namespace doodleRope{
           _flopDirection = +1f;
         }
 
-        // The computed step is overwritten with 1 and has no effect.
-        float angleStep = Mathf.Cos(angle/1f);
-        angleStep = Mathf.Abs(angleStep);
-        angleStep = 1f;
-
         // Advances the target angle by pi radians per second in the current swing direction.
         angle += _flopDirection * 1f * Mathf.PI * Time.deltaTime;
 
@@ -492,10 +486,6 @@ namespace doodleRope{
         } if (angle < -FlopWaveLimit) {
           _flopDirection = +1f;
         }
-
-        float angleStep = Mathf.Cos(angle/1f);
-        angleStep = Mathf.Abs(angleStep);
-        angleStep = 1f;
 
         angle += _flopDirection * 1f * Mathf.PI * Time.deltaTime;
 

@@ -35,9 +35,7 @@ namespace doodleRope
 				return;
 			}	
 			
-			var newJumpIndex = UnityEngine.Random.Range(0, jumps.Length);
-			
-			_jumpIndex = newJumpIndex;
+			_jumpIndex = UnityEngine.Random.Range(0, jumps.Length);
 			_jumpAudioSource.clip = jumps[_jumpIndex];
 			
 			// Pitch is randomized in the range 0.85 to 1.15, so repeated jumps with the same clip

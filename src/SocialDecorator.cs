@@ -283,7 +283,6 @@ namespace doodleRope
 
             foreach (KeyValuePair<string, IAchievement> entry in _achievementDict)
             {
-                string key = entry.Key;
                 IAchievement achievement = entry.Value;
 
                 str += achievement.id + " " + achievement.percentCompleted + " " + achievement.completed + " " + achievement.lastReportedDate + "\n";
