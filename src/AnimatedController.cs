@@ -111,9 +111,9 @@ namespace doodleRope{
     public void Update() {
       if (transform.parent == null) {
         // Reverses the swing at about plus or minus 80 degrees, held in radians.
-        if (_flopWave > 80f * Mathf.Deg2Rad) {
+        if (_flopWave > PlayerController.FlopWaveLimit) {
           _flopDirection = -1f;
-        } if (_flopWave < -80f * Mathf.Deg2Rad) {
+        } if (_flopWave < -PlayerController.FlopWaveLimit) {
           _flopDirection = +1f;
         }
 

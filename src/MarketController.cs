@@ -338,11 +338,11 @@ namespace doodleRope
 		float _scroll; // circle angle rotation
 		
 		float degToRad(float angle) { // convert degrees to radians
-			return (angle * (Mathf.PI / 180f));
+			return (angle * Mathf.Deg2Rad);
 		}
 		
 		float radToDeg(float angle) { // convert radians to degrees
-			return (angle * (180f / Mathf.PI));
+			return (angle * Mathf.Rad2Deg);
 		}
 		
 		void updateList() { // circle list - iterate itemRenderers in circle		

@@ -77,15 +77,15 @@ public class MarketPanel : Panel {
 		// If there are enough coins, 199 are deducted and the character is added. Otherwise the
 		// market index is saved, the shop closes, and the bank opens for 199; when the bank
 		// closes, the shop reopens whatever the bank state.
-		if (SettingManager.instance.coins >= 199) {
-			SettingManager.instance.coins -= 199;
-			AnalyticsDecorator.instance.sinkCoins(AnalyticsDecorator.ResourceItemType.Bundle, 199, this.item.characterAlias);
+		if (SettingManager.instance.coins >= MarketController.CharacterPrice) {
+			SettingManager.instance.coins -= MarketController.CharacterPrice;
+			AnalyticsDecorator.instance.sinkCoins(AnalyticsDecorator.ResourceItemType.Bundle, MarketController.CharacterPrice, this.item.characterAlias);
 			AnalyticsDecorator.instance.sourceBandle(this.item.characterAlias);
 			addProduct (this.item.characterName);
 		} else {
 			this._selectedIndex = DoodleRope.instance.market.selectedItem.index;
 			close();
-			DoodleRope.instance.mainMenu.bankPanel.open(199, this.onBankClose);
+			DoodleRope.instance.mainMenu.bankPanel.open(MarketController.CharacterPrice, this.onBankClose);
 		}
 	}
 
