@@ -115,19 +115,19 @@ namespace doodleRope
             GameAnalytics.NewDesignEvent(key);
         }
 
-        public void sourceBandle(string name)
+        public void sourceBundle(string name)
         {
-            Console.trace("AnalyticsDecorator::sourceBandle(): name=" + name);
+            Console.trace("AnalyticsDecorator::sourceBundle(): name=" + name);
         }
 
-        public void sinkBoster(string identifier)
+        public void sinkBooster(string identifier)
         {
-            Console.trace("AnalyticsDecorator::sinkBoster(): identifier=" + identifier);
+            Console.trace("AnalyticsDecorator::sinkBooster(): identifier=" + identifier);
         }
 
-        public void sourceBoster(string identifier, int amount)
+        public void sourceBooster(string identifier, int amount)
         {
-            Console.trace("AnalyticsDecorator::sourceBoster(): identifier=" + identifier + ", amount = " + amount);
+            Console.trace("AnalyticsDecorator::sourceBooster(): identifier=" + identifier + ", amount = " + amount);
         }
 
         public void sourceContinue()
@@ -148,18 +148,18 @@ namespace doodleRope
             GameAnalytics.NewResourceEvent(GAResourceFlowType.Source, ResourceCurrencyType.Coins.ToString(), amount, type.ToString(), identifier);
         }
 
-        public void transactionGooglePlay(string productIdentifier, decimal amount, string currency, string receiptPurchaceData, string signature)
+        public void transactionGooglePlay(string productIdentifier, decimal amount, string currency, string receiptPurchaseData, string signature)
         {
-            Console.trace("AnalyticsDecorator::transactionGooglePlay(): productIdentifier=" + productIdentifier + ", amount=" + amount + ", currency = " + currency + ", receiptPurchaceData=" + receiptPurchaceData + ", signature=" + signature);
+            Console.trace("AnalyticsDecorator::transactionGooglePlay(): productIdentifier=" + productIdentifier + ", amount=" + amount + ", currency = " + currency + ", receiptPurchaseData=" + receiptPurchaseData + ", signature=" + signature);
 
             // Sends the price in minor units, cast down, so 0.99 becomes 99. The item type and
             // cart type are always "coinPack" and "bank".
-            GameAnalytics.NewBusinessEventGooglePlay(currency, (int)(amount * 100), "coinPack", productIdentifier, "bank", receiptPurchaceData, signature);
+            GameAnalytics.NewBusinessEventGooglePlay(currency, (int)(amount * 100), "coinPack", productIdentifier, "bank", receiptPurchaseData, signature);
         }
 
-        public void transactionIOS(string productIdentifier, decimal amount, string currency, string receiptPurchaceData)
+        public void transactionIOS(string productIdentifier, decimal amount, string currency, string receiptPurchaseData)
         {
-            Console.trace("AnalyticsDecorator::transaction(): productIdentifier=" + productIdentifier + ", amount=" + amount + ", currency = " + currency + ", receiptPurchaceData=" + receiptPurchaceData);
+            Console.trace("AnalyticsDecorator::transaction(): productIdentifier=" + productIdentifier + ", amount=" + amount + ", currency = " + currency + ", receiptPurchaseData=" + receiptPurchaseData);
         }
 
     }

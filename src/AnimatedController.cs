@@ -43,7 +43,7 @@ namespace doodleRope{
     /// Remembers the last trigger so it can be reset before the next one; otherwise a stale trigger
     /// could fire a second transition later.
     /// </summary>
-    public void setTrigger(string name, string pl = "") {
+    public void setTrigger(string name, string playerName = "") {
       if (_animator != null) {
         
         if(_trigger != string.Empty) {

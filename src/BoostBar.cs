@@ -83,7 +83,7 @@ namespace doodleRope
 				}
 				SettingManager.instance.isTutorialBooster = false;
 				SettingManager.instance.decreaseBoostCount("Passability");
-				AnalyticsDecorator.instance.sinkBoster("Passability");
+				AnalyticsDecorator.instance.sinkBooster("Passability");
 				updateBoosters();
 				// Locked after updateBoosters, which may have re-enabled it when the count reached
 				// zero.
@@ -111,7 +111,7 @@ namespace doodleRope
 				}
 				SettingManager.instance.isTutorialBooster = false;
 				SettingManager.instance.decreaseBoostCount("Size");
-				AnalyticsDecorator.instance.sinkBoster("Size");
+				AnalyticsDecorator.instance.sinkBooster("Size");
 				updateBoosters();
 				_sizeButton.interactable = false;
 			}	else {
@@ -128,13 +128,13 @@ namespace doodleRope
 		/// renamed object gives null and throws.
 		/// </summary>
 		public void Awake() {
-			var t1 = transform.FindChild("Boosts");
-			var t2 = t1.FindChild("PassabilityBoostIcon");
-			var t3 = t1.FindChild("SizeBoostIcon");
-			_passabilityButton = t2.GetComponent<Button>();
-			_sizeButton = t3.GetComponent<Button>();
-			_passabilityIcon = t2.FindChild("BadgeIcon").GetComponent<BadgeIcon>();
-			_sizeIcon = t3.FindChild("BadgeIcon").GetComponent<BadgeIcon>();
+			var boostsTransform = transform.FindChild("Boosts");
+			var passabilityTransform = boostsTransform.FindChild("PassabilityBoostIcon");
+			var sizeTransform = boostsTransform.FindChild("SizeBoostIcon");
+			_passabilityButton = passabilityTransform.GetComponent<Button>();
+			_sizeButton = sizeTransform.GetComponent<Button>();
+			_passabilityIcon = passabilityTransform.FindChild("BadgeIcon").GetComponent<BadgeIcon>();
+			_sizeIcon = sizeTransform.FindChild("BadgeIcon").GetComponent<BadgeIcon>();
 			pauseTransform = transform.FindChild("PauseButton");
 		}
 

@@ -41,7 +41,7 @@ namespace doodleRope
 				SettingManager.instance.coins -= coins;
 				SettingManager.instance.refillBoostCount(_name, count);
 				AnalyticsDecorator.instance.sinkCoins(AnalyticsDecorator.ResourceItemType.Booster, coins, _name);
-				AnalyticsDecorator.instance.sourceBoster(_name, count);
+				AnalyticsDecorator.instance.sourceBooster(_name, count);
 				// The original caller's callback goes on to the thank-you panel, so the game
 				// resumes only when that panel closes.
 				DoodleRope.instance.mainMenu.boostGratitudePanel.open(_name, count, _closeCallback);
@@ -78,27 +78,27 @@ namespace doodleRope
 			_name = name;
 			_closeCallback = closeCallback;
 
-			var t1 = transform.FindChild("PassabilityItems");
-			var t2 = transform.FindChild("SizeItems");
-			t1.gameObject.SetActive(false);
-			t2.gameObject.SetActive(false);
+			var passabilityItemsTransform = transform.FindChild("PassabilityItems");
+			var sizeItemsTransform = transform.FindChild("SizeItems");
+			passabilityItemsTransform.gameObject.SetActive(false);
+			sizeItemsTransform.gameObject.SetActive(false);
 
 			// name picks the "<name>Items" group and must be Passability or Size.
-			var t = transform.FindChild(name + "Items");
-			t.gameObject.SetActive(true);
+			var itemsTransform = transform.FindChild(name + "Items");
+			itemsTransform.gameObject.SetActive(true);
 
-			var t5 = t.FindChild("Item_1");
-			var t6 = t.FindChild("Item_2");
-			var t7 = t.FindChild("Item_3");
+			var item_1_Transform = itemsTransform.FindChild("Item_1");
+			var item_2_Transform = itemsTransform.FindChild("Item_2");
+			var item_3_Transform = itemsTransform.FindChild("Item_3");
 
-			t5.FindChild("BadgeIcon").GetComponent<BadgeIcon>().count = 1;
-			t5.FindChild("CoinsText").GetComponent<CoinsText>().coins = 10;
+			item_1_Transform.FindChild("BadgeIcon").GetComponent<BadgeIcon>().count = 1;
+			item_1_Transform.FindChild("CoinsText").GetComponent<CoinsText>().coins = 10;
 
-			t6.FindChild("BadgeIcon").GetComponent<BadgeIcon>().count = 3;
-			t6.FindChild("CoinsText").GetComponent<CoinsText>().coins = 25;
+			item_2_Transform.FindChild("BadgeIcon").GetComponent<BadgeIcon>().count = 3;
+			item_2_Transform.FindChild("CoinsText").GetComponent<CoinsText>().coins = 25;
 
-			t7.FindChild("BadgeIcon").GetComponent<BadgeIcon>().count = 10;
-			t7.FindChild("CoinsText").GetComponent<CoinsText>().coins = 50;
+			item_3_Transform.FindChild("BadgeIcon").GetComponent<BadgeIcon>().count = 10;
+			item_3_Transform.FindChild("CoinsText").GetComponent<CoinsText>().coins = 50;
 
 			updateLocale(name);
 		}

@@ -38,9 +38,9 @@ namespace doodleRope
 				SettingManager.instance.coins += 10;
 				AnalyticsDecorator.instance.sourceCoins(AnalyticsDecorator.ResourceItemType.Reward, 10, "Lottery");
 				SettingManager.instance.refillBoostCount("Passability", 1);
-				AnalyticsDecorator.instance.sourceBoster("Passability", 1);
+				AnalyticsDecorator.instance.sourceBooster("Passability", 1);
 				SettingManager.instance.refillBoostCount("Size", 1);
-				AnalyticsDecorator.instance.sourceBoster("Size", 1);
+				AnalyticsDecorator.instance.sourceBooster("Size", 1);
 				DoodleRope.instance.mainMenu.boostBar.updateBoosters();
 			} else {
 				_stateResultTransform.gameObject.SetActive(true);
@@ -68,7 +68,7 @@ namespace doodleRope
 					
 					DoodleRope.instance.soundManager.playBoosterBuy();
 					SettingManager.instance.refillBoostCount(segment.booster, 1);
-					AnalyticsDecorator.instance.sourceBoster(segment.booster, 1);
+					AnalyticsDecorator.instance.sourceBooster(segment.booster, 1);
 					DoodleRope.instance.mainMenu.boostBar.updateBoosters();
 				}
 			}
@@ -77,7 +77,7 @@ namespace doodleRope
 			_modalOverlay.gameObject.SetActive(true);
 			
 			DoodleRope.instance.soundManager.stopFortuneWheelSpin();
-			LocalNotificationDecorator.instance.resetAppIconBudgeNumber();
+			LocalNotificationDecorator.instance.resetAppIconBadgeNumber();
 			SettingManager.instance.collectGift();
 		}
 		

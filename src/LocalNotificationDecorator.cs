@@ -58,7 +58,7 @@ namespace doodleRope
             }
         }
 
-        public void resetAppIconBudgeNumber()
+        public void resetAppIconBadgeNumber()
         {
         }
 
@@ -71,14 +71,14 @@ namespace doodleRope
             Console.trace("LocalNotificationDecorator::scheduleNotification(): " + text + ", date = " + date);
 
             DateTime nowTime = DateTime.Now;
-            TimeSpan differece = date.Subtract(nowTime);
+            TimeSpan difference = date.Subtract(nowTime);
             // The delay is measured from local now, in whole seconds. A past date gives zero or a
             // negative delay.
-            int differeceSeconds = (int)differece.TotalSeconds;
+            int differenceSeconds = (int)difference.TotalSeconds;
 
-            Console.trace("differeceSeconds = " + differeceSeconds);
+            Console.trace("differenceSeconds = " + differenceSeconds);
 
-            AndroidNotificationConfiguration configuration = new AndroidNotificationConfiguration(differeceSeconds, title, text, title);
+            AndroidNotificationConfiguration configuration = new AndroidNotificationConfiguration(differenceSeconds, title, text, title);
             configuration.smallIcon = "notify_icon_small";
             configuration.sound = true;
             configuration.vibrate = false;

@@ -21,7 +21,7 @@ public class MainMenu : MonoBehaviour {
 	private AboutPanel _aboutPanel;
 	public AudioSource buttonClick;
 
-	#region <Properties>M
+	#region <Properties>
 
 	public Transform modalOverlay {
 		get { return this._modalOverlay; }
@@ -165,9 +165,9 @@ public class MainMenu : MonoBehaviour {
 				// A missing or non-numeric amount is ignored without any message. The instrument
 				// bar is refreshed from SettingManager after the change.
 				if (params_string.Length > 1) {
-					var __coins = 0;
-					if (int.TryParse(params_string[1], out __coins)) {
-						SettingManager.instance.coins = __coins;
+					var coins = 0;
+					if (int.TryParse(params_string[1], out coins)) {
+						SettingManager.instance.coins = coins;
 						doodleRope.DoodleRope.instance.mainMenu.instrumentBar.coins = SettingManager.instance.coins;
 					}
 				}
@@ -181,12 +181,12 @@ public class MainMenu : MonoBehaviour {
 			} break;
 			case "fb-set-score": {
 				if (params_string.Length > 1) {
-					var score__ = 0;
-					if (int.TryParse(params_string[1], out score__)) {
+					var score = 0;
+					if (int.TryParse(params_string[1], out score)) {
 						// Both the current and the high score are set to the value before it is
 						// posted.
-						doodleRope.GameStateManager.Score = score__;
-						doodleRope.GameStateManager.HighScore = score__;
+						doodleRope.GameStateManager.Score = score;
+						doodleRope.GameStateManager.HighScore = score;
 						FBShare.PostScore(doodleRope.GameStateManager.Score, null);
 					}
 				}
@@ -252,7 +252,7 @@ public class MainMenu : MonoBehaviour {
 	public void leaderboardsButtonClick() {
 	}
 
-	public bool hasOpenedWinow {
+	public bool hasOpenedWindow {
 		get { return false; }
 	}
 

@@ -34,49 +34,49 @@ namespace doodleRope
 		/// Linear lookup by name. An unknown name throws rather than returning a default, and
 		/// getCharacterWidth and getCharacterAlias below behave the same way.
 		/// </summary>
-		public float getCharacterHeight(string bandleName)
+		public float getCharacterHeight(string bundleName)
 		{
 			for (var i = 0; i < vehicles.Length; i++) 
 			{
 				var vehicleObj = vehicles[i];
 				
-				if (vehicleObj.name == bandleName) 
+				if (vehicleObj.name == bundleName) 
 				{
 					return vehicleObj.height;
 				}
 			}
 			
-			throw new UnityException("Cannot find character '" + bandleName + "'");
+			throw new UnityException("Cannot find character '" + bundleName + "'");
 		}
 		
-		public float getCharacterWidth(string bandleName)
+		public float getCharacterWidth(string bundleName)
 		{
 			for (var i = 0; i < vehicles.Length; i++) 
 			{
 				var vehicleObj = vehicles[i];
 				
-				if (vehicleObj.name == bandleName) 
+				if (vehicleObj.name == bundleName) 
 				{
 					return vehicleObj.width;
 				}
 			}
 			
-			throw new UnityException("Cannot find character '" + bandleName + "'");
+			throw new UnityException("Cannot find character '" + bundleName + "'");
 		}
 		
-		public string getCharacterAlias(string bandleName) 
+		public string getCharacterAlias(string bundleName) 
 		{
 			for (var i = 0; i < vehicles.Length; i++) 
 			{
 				var vehicleObj = vehicles[i];
 				
-				if (vehicleObj.name == bandleName) 
+				if (vehicleObj.name == bundleName) 
 				{
 					return vehicleObj.alias;
 				}
 			}
 			
-			throw new UnityException("Cannot find character '" + bandleName + "'");
+			throw new UnityException("Cannot find character '" + bundleName + "'");
 		}
 		
 		public int characterCount {get {return vehicles.Length;}}

@@ -80,7 +80,7 @@ public class MarketPanel : Panel {
 		if (SettingManager.instance.coins >= MarketController.CharacterPrice) {
 			SettingManager.instance.coins -= MarketController.CharacterPrice;
 			AnalyticsDecorator.instance.sinkCoins(AnalyticsDecorator.ResourceItemType.Bundle, MarketController.CharacterPrice, this.item.characterAlias);
-			AnalyticsDecorator.instance.sourceBandle(this.item.characterAlias);
+			AnalyticsDecorator.instance.sourceBundle(this.item.characterAlias);
 			addProduct (this.item.characterName);
 		} else {
 			this._selectedIndex = DoodleRope.instance.market.selectedItem.index;

@@ -68,7 +68,7 @@ public class OverlayPlatformController : MonoBehaviour
 		_deployLerp = -0.5F;
 	}
 
-	private float py = 0.5F;
+	private float velocity = 0.5F;
 	private float elasticity = 0.6F;
 	private float strength = 0.4F;
 
@@ -122,10 +122,10 @@ public class OverlayPlatformController : MonoBehaviour
 			float dist = _widthNext - localScale.z;
 			
 			// Damped spring. Velocity keeps 60% of its value and gains 40% of the remaining gap.
-			// With py 0 and a gap of 1, the steps are 0.4, then 0.48, so the width overshoots
+			// With velocity 0 and a gap of 1, the steps are 0.4, then 0.48, so the width overshoots
 			// before settling.
-			py = py * elasticity + dist * strength;
-			localScale.z += py;
+			velocity = velocity * elasticity + dist * strength;
+			localScale.z += velocity;
 			
 			updateSize( localScale );
 		}

@@ -110,7 +110,7 @@ public class PlatformController : MonoBehaviour
 		private float _deployLerp = -1;
 		private float _displaceLerp = -1;
 
-		private float py = 0.5F;
+		private float velocity = 0.5F;
 		private float elasticity = 0.6F;
 		private float strength = 0.4F;
 		
@@ -317,8 +317,8 @@ public class PlatformController : MonoBehaviour
 				Vector3 localScale = middleTransform.localScale;
 				float dist = _widthNext - localScale.z;
 
-				py = py * elasticity + dist * strength;
-				localScale.z += py;
+				velocity = velocity * elasticity + dist * strength;
+				localScale.z += velocity;
 			
 				updateSize( localScale );
 			}

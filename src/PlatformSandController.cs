@@ -10,8 +10,8 @@ namespace doodleRope
 public class PlatformSandController : PlatformController
 {
 		private Transform _topTransform;
-		private Transform _MiddleTransform;
-		private Transform _BottomTransform;
+		private Transform _middleTransform;
+		private Transform _bottomTransform;
 
 		private Transform _fallingPartTransform;
 		private float _fallingIncrement = 0;
@@ -124,21 +124,21 @@ public class PlatformSandController : PlatformController
 
 			if( _isSpawn )
 			{
-				Transform transformStuff = null;
+				Transform pieceTransform = null;
 				for( int i = 0; i < 3; ++i )
 				{
-					transformStuff = _transforms[i];
+					pieceTransform = _transforms[i];
 					// 10% of the gap closes each frame. From 0, this takes 36 frames to pass
 					// 0.975. All pieces grow alike, so checking the last one is enough.
-					transformStuff.localScale = Vector3.Lerp( transformStuff.localScale, Vector3.one * 1, 0.1F );
+					pieceTransform.localScale = Vector3.Lerp( pieceTransform.localScale, Vector3.one * 1, 0.1F );
 				}
 
-				if( transformStuff.localScale.x > 0.975F )
+				if( pieceTransform.localScale.x > 0.975F )
 				{
 					for( int i = 0; i < 3; ++i )
 					{
-						transformStuff = _transforms[i];
-						transformStuff.localScale = Vector3.one;
+						pieceTransform = _transforms[i];
+						pieceTransform.localScale = Vector3.one;
 					}
 
 					Collider2D collider2D = GetComponent<Collider2D>();

@@ -73,7 +73,7 @@ namespace doodleRope{
     Transform _solidTransform;
 
     float _standDirection            = 1f;
-    float _flopVeocityLerp           = 0.75f;
+    float _flopVelocityLerp           = 0.75f;
 
     float _flopDirection             = 1f;
 
@@ -372,7 +372,7 @@ namespace doodleRope{
         // Both values are clamped, to 60 and 0.75, while swinging, and reset to zero in every
         // other state.
         _flopForceMultiplier = Mathf.Clamp(_flopForceMultiplier + 5f * Time.smoothDeltaTime, 0f, 60f);
-        _flopVeocityLerp = Mathf.Clamp(_flopVeocityLerp + 0.5f * Time.smoothDeltaTime, 0f, 0.75f);
+        _flopVelocityLerp = Mathf.Clamp(_flopVelocityLerp + 0.5f * Time.smoothDeltaTime, 0f, 0.75f);
 
         float angle = getCurrentAngle(connected._rigidbody.position, _rigidbody.position);
         _animated.updateFlop(angle/90f);
@@ -403,7 +403,7 @@ namespace doodleRope{
         }
       } else {
         _flopForceMultiplier = 0f;
-        _flopVeocityLerp = 0f;
+        _flopVelocityLerp = 0f;
 
         if (state == State.Fly) {
           // Landing checks wait 0.5 seconds after the state change so a player jumping off does

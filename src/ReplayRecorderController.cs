@@ -125,9 +125,9 @@ namespace doodleRope
 			
 			var cameraContainer = DoodleRope.instance.cameraContainer;
 
-			var state1 = new ObjectState(cameraContainer.gameObject, Time.realtimeSinceStartup);
+			var cameraState = new ObjectState(cameraContainer.gameObject, Time.realtimeSinceStartup);
 			
-			objectStatesDictionary[cameraContainer.gameObject] = state1;
+			objectStatesDictionary[cameraContainer.gameObject] = cameraState;
 			
 			_objectStateList.Add(objectStatesDictionary);
 		}
@@ -138,9 +138,9 @@ namespace doodleRope
 			
 			foreach(KeyValuePair<GameObject, ObjectState> objectState in objectStatesDictionary) 
 			{
-				var filter = objectState.Value;
+				var state = objectState.Value;
 
-				filter.restore();
+				state.restore();
 			}
 		}
 		
