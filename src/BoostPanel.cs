@@ -7,7 +7,7 @@ using S = branoren.StringUtility;
 namespace doodleRope
 {
 	/// <summary>
-	/// ДиалогҌ покупки ускорителя
+	/// Диалог покупки ускорителя
 	/// </summary>
 	public class BoostPanel : Panel 
 	{

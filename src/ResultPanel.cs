@@ -187,8 +187,7 @@ namespace doodleRope
         {
             base.open();
 
-            // canShow is never set false in the code shown, so OnAdAvailable never returns at its
-            // first check.
+            // canShow is never set false, so OnAdAvailable never returns at its first check.
             canShow = true;
 
             // Paired with the unsubscribes in close and the button handlers; Awake subscribes as

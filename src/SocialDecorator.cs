@@ -227,8 +227,7 @@ namespace doodleRope
 
         public IAchievement getAchievement(string id)
         {
-            // Throws KeyNotFoundException for an unknown id, and nothing shown here fills this
-            // dictionary.
+            // Throws KeyNotFoundException for an unknown id, and nothing fills this dictionary.
             return _achievementDict[id];
         }
 
