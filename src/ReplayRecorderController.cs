@@ -15,7 +15,7 @@ namespace doodleRope
 		
 		List<Dictionary<GameObject, ObjectState>> _objectStateList;
 
-		float _recordFrameRate;
+		float _recordFrameInterval;
 		float _recordFrameTime;
 		float _recordTime;
 
@@ -50,8 +50,8 @@ namespace doodleRope
 		{
 			Console.trace("record = " + recordTime);
 			
-			// This holds seconds per frame, not a rate: 30 gives about 0.033 s between snapshots.
-			_recordFrameRate = 1f / frameRate;
+			// Seconds between snapshots: 30 gives about 0.033 s.
+			_recordFrameInterval = 1f / frameRate;
 			
 			// A recordTime of zero or less means no time limit; recording runs until stop is
 			// called.
@@ -172,7 +172,7 @@ namespace doodleRope
 				
 				// Snapshot spacing is at least one interval and may be later, because the timer
 				// only resets when a snapshot is taken.
-				if (_recordFrameTime > _recordFrameRate)
+				if (_recordFrameTime > _recordFrameInterval)
 				{
 					saveCurrentState();
 					
